@@ -46,9 +46,9 @@ public class Title : MonoBehaviour {
 	#endregion
 	void Awake()
 	{
-		readFileInfo();
-
 		order.text = string.Format(GameManager.Instance.getString("[ff0000]{0:D3}번째 [ffffff]모험."),EncryptedPlayerPrefs.GetInt("trycount", 0) + 1);
+
+		readFileInfo();
 
 		if (GameManager.Instance.Launguage == SystemLanguage.Korean) {
 			LogoTitle.sprite2D = logoImage[0];
