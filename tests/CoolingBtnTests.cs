@@ -1,3 +1,4 @@
+using UnityEngine;
 using Xunit;
 
 public class CoolingBtnTests : GameTest
@@ -6,12 +7,28 @@ public class CoolingBtnTests : GameTest
     public void ClickSendsItsMessageOnceAndNothingWhileCooling()
     {
         Player.Click("setting");
-        Assert.NotNull(Active("settingPopup"));
+        Assert.True(Shown("Title/settingPopup"));
         Player.Click("Close");
         Player.Click("setting");
-        Assert.Null(Active("settingPopup"));
+        Assert.False(Shown("Title/settingPopup"));
         Player.Wait(0.5f);
         Player.Click("setting");
-        Assert.NotNull(Active("settingPopup"));
+        Assert.True(Shown("Title/settingPopup"));
+    }
+
+    [Fact]
+    public void ADisabledButtonIgnoresClicksAndThePressedColourGoesOnDragOut()
+    {
+        var button = At("Title/setting").GetComponent<CoolingBtn>();
+        button.setDisable(true);
+        Player.Click("setting");
+        Assert.False(Shown("Title/settingPopup"));
+
+        button.setDisable(false);
+        button.OnPress(true);
+        Assert.Equal(button.changedColor, button.label.color);
+        UICamera.currentCamera = Camera.main;
+        button.OnDrag(new Vector2());
+        Assert.Equal(Color.white, button.label.color);
     }
 }
