@@ -52,10 +52,16 @@ public class GameSceneTests : GameTest
     public void ThePartyDrawsEachFriendOnceAndASpecialDevilLeads()
     {
         var names = new[] { "Anna", "Bo", "Cy", "Dee", "Eve" };
-        Manager.FriendsSelectList.AddRange(names.Select(n => new FacebookInfo { name = n }));
+        Manager.FriendsSelectList.AddRange(names.Select(n => new FacebookInfo { name = n, pictureurl = "file:///nowhere/" + n + ".png" }));
         Manager.Username = "Mina";
+        string picture = Path.Combine(Application.persistentDataPath, "mina.png");
+        File.WriteAllBytes(picture, new Texture2D(32, 32, TextureFormat.RGB24, false).EncodeToPNG());
+        Manager.UserImgUrl = "file://" + picture;
         Open(0);
+        Player.Wait(0.1f);
         Assert.Equal("Mina", Text("GameScene/UI/userName"));
+        Assert.Equal("mina.png", game.user.sprite2D.name);
+        Assert.Equal("friend", game.friends[1].sprite2D.name);
         var party = game.friendsName.Select(l => l.text.TrimEnd('!')).ToArray();
         Assert.Equal(4, party.Distinct().Intersect(names).Count());
         Assert.Single(Manager.FriendsSelectList);
@@ -168,6 +174,7 @@ public class GameSceneTests : GameTest
         Player.Click("Main");
         Assert.Equal("Did you enjoy the game?", Text("Main Camera/gotoPreviousPopUp/Child/title"));
         Player.Click("YesBtn");
+        Assert.Null(GameObject.Find("gotoPreviousPopUp"));
         Assert.Contains("SpongePlugin.ToNative(rating, )", log.ToString());
         Assert.Equal(1, EncryptedPlayerPrefs.GetInt("rating"));
         Player.Wait(0.5f);
