@@ -38,7 +38,7 @@ public static class Player
         }
     }
 
-    // What NGUI sends a touched collider, then frames until the button has acted.
+    // Frames while the button is still cooling, what NGUI sends a touched collider, then frames until it has acted.
     public static void Click(string name)
     {
         var button = Host.Active().FirstOrDefault(g => g.name == name && g.GetComponent<CoolingBtn>() != null);
@@ -47,6 +47,8 @@ public static class Player
             Console.WriteLine("no active button " + name);
             return;
         }
+        var cooling = button.GetComponent<CoolingBtn>();
+        for (float cooled = 0f; cooling.progress.fillAmount < 1f && cooled < cooling.cooltime && !Host.quit; cooled += frame) Host.Frame(frame);
         UICamera.currentCamera = Camera.main;
         button.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
         button.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);

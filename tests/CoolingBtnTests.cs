@@ -9,9 +9,9 @@ public class CoolingBtnTests : GameTest
         Player.Click("setting");
         Assert.True(Shown("Title/settingPopup"));
         Player.Click("Close");
-        Player.Click("setting");
+        At("Title/setting").GetComponent<CoolingBtn>().OnClick();
+        Player.Wait(0.1f);
         Assert.False(Shown("Title/settingPopup"));
-        Player.Wait(0.5f);
         Player.Click("setting");
         Assert.True(Shown("Title/settingPopup"));
     }

@@ -101,7 +101,6 @@ public class GameSceneTests : GameTest
         Player.Click("YesBtn");
         Assert.Contains("RewardBasedVideoAd: video shown", log.ToString());
         Assert.False(Shown("GameScene/Battle"));
-        Player.Wait(0.5f);
         Player.Click("Start");
         Assert.True(Shown("GameScene/Battle"));
     }
@@ -177,7 +176,6 @@ public class GameSceneTests : GameTest
         Assert.Null(GameObject.Find("gotoPreviousPopUp"));
         Assert.Contains("SpongePlugin.ToNative(rating, )", log.ToString());
         Assert.Equal(1, EncryptedPlayerPrefs.GetInt("rating"));
-        Player.Wait(0.5f);
         Player.Click("Main");
         Assert.NotNull(GameObject.Find("LogIn"));
     }

@@ -116,7 +116,6 @@ public class TitleTests : GameTest
         Assert.Equal(new[] { 720, 1008 }, ScreenshotSize());
         Assert.Contains($"SpongePlugin.ToNative(share, {path}&&Hero, please save the world with your friends! #AnyOldHeroes)", log.ToString());
         Manager.loginMethod = 2;
-        Player.Wait(0.5f);
         Player.Click("Share");
         Assert.Contains("ToNative(twittershare, " + path, log.ToString());
     }
