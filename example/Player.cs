@@ -41,13 +41,13 @@ public static class Player
     // Frames while the button is still cooling, what NGUI sends a touched collider, then frames until it has acted.
     public static void Click(string name)
     {
-        var button = Host.Active().FirstOrDefault(g => g.name == name && g.GetComponent<CoolingBtn>() != null);
-        if (button == null)
+        var cooling = Host.Active().Select(g => g.GetComponent<CoolingBtn>()).FirstOrDefault(c => c != null && c.name == name);
+        if (cooling == null)
         {
             Console.WriteLine("no active button " + name);
             return;
         }
-        var cooling = button.GetComponent<CoolingBtn>();
+        var button = cooling.gameObject;
         for (float cooled = 0f; cooling.progress.fillAmount < 1f && cooled < cooling.cooltime && !Host.quit; cooled += frame) Host.Frame(frame);
         UICamera.currentCamera = Camera.main;
         button.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
