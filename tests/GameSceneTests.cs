@@ -92,6 +92,19 @@ public class GameSceneTests : GameTest
     }
 
     [Fact]
+    public void ACharacterWithBothWeaponsInTheAirAttacksAgainLater()
+    {
+        Open(0);
+        Player.Click("Start");
+        game.enemy.attack_delay = 0.3f;
+        game.enemy.attack_power = 0.01f;
+        Player.Wait(3f);
+        float health = game.ourside.Sum(c => c.curHealth);
+        Player.Wait(1f);
+        Assert.True(game.ourside.Sum(c => c.curHealth) < health);
+    }
+
+    [Fact]
     public void ASpecialDevilsStartWaitsForTheVideo()
     {
         Open(3);

@@ -119,7 +119,7 @@ public class CharStatus : MonoBehaviour {
 		GameManager.Instance.Effect_sound(Resources.Load("Sounds/attack", typeof(AudioClip)) as AudioClip);
 		CharStatus enemy = enemyList[Random.Range(0, enemyList.Count)];
 		GameObject weapon = weaponList.Find(obj => !obj.activeInHierarchy);
-		if (weapon == null) return;
+		if (weapon == null) { Invoke("DoAttack", this.attack_delay); return; }
 
 		weapon.SetActive (true);
 		weapon.transform.localPosition = strarPos;
