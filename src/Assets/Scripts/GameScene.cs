@@ -633,15 +633,15 @@ public class GameScene : MonoBehaviour
 					
 					if(Random.Range(0.0f,1.0f )< 0.7f )
 					{
-						string skill = job_1_list[Random.Range(0 , job_1_list.Count)];
+						string job = job_1_list[Random.Range(0 , job_1_list.Count)];
 						if(specialDevil > -1)
 						{
-							skill = job_2_list[Random.Range(0 , job_2_list.Count)];
+							job = job_2_list[Random.Range(0 , job_2_list.Count)];
 						}
-						desc.Find("d6/detail").GetComponent<UILabel>().text = GameManager.Instance.getString(skill);
-						if(saved_job_List.Contains( skill ) == false)
+						desc.Find("d6/detail").GetComponent<UILabel>().text = GameManager.Instance.getString(job);
+						if(saved_job_List.Contains( job ) == false)
 						{
-							saved_job_List.Add( skill );
+							saved_job_List.Add( job );
 							EncryptedPlayerPrefs.SetString("saved_job_List", Json.Serialize(saved_job_List));
 						}
 					}
@@ -653,15 +653,15 @@ public class GameScene : MonoBehaviour
 					
 					if(Random.Range(0.0f,1.0f )< 0.5f )
 					{
-						string job = skill_1_list[Random.Range(0 , skill_1_list.Count)];
+						string skill = skill_1_list[Random.Range(0 , skill_1_list.Count)];
 						if(specialDevil > -1)
 						{
-							job = skill_2_list[Random.Range(0 , skill_2_list.Count)];
+							skill = skill_2_list[Random.Range(0 , skill_2_list.Count)];
 						}
-						desc.Find("d7/detail").GetComponent<UILabel>().text = GameManager.Instance.getString(job);
-						if(saved_skill_List.Contains( job ) == false)
+						desc.Find("d7/detail").GetComponent<UILabel>().text = GameManager.Instance.getString(skill);
+						if(saved_skill_List.Contains( skill ) == false)
 						{
-							saved_skill_List.Add( job );
+							saved_skill_List.Add( skill );
 							EncryptedPlayerPrefs.SetString("saved_skill_List", Json.Serialize(saved_skill_List));
 						}
 
