@@ -42,7 +42,7 @@ public class CharStatus : MonoBehaviour {
 			weapon.SetActive(false);
 			weaponList.Add(weapon);
 		}
-		GameObject explosion = (GameObject) Object.Instantiate(Resources.Load("Prefabs/explosion")) as GameObject;
+		GameObject explosion = (GameObject) Object.Instantiate(Resources.Load("Prefabs/explosion"));
 		explosion.transform.parent = gameScene.EffectLayer;
 		explosion.transform.localScale = Vector3.one;
 		explosion.SetActive(false);
