@@ -216,7 +216,7 @@ public class Title : MonoBehaviour {
 			SystemLanguage temp = (SystemLanguage)i;
 
 			if (temp.ToString () == obj.transform.name) {
-				GameManager.Instance.Launguage = (SystemLanguage)i;
+				GameManager.Instance.Launguage = temp;
 				break;
 			}
 		}
