@@ -303,28 +303,28 @@ public class Title : MonoBehaviour {
 
 		UITable job_0_Table = Tap.Find ("SubPanel1/Table").GetComponent<UITable> ();
 
-		foreach (string json in job_0_list) {
+		foreach (string job in job_0_list) {
 			GameObject job_Cell_0 = Instantiate (Resources.Load ("Prefabs/jobText")) as GameObject;
-			job_Cell_0.name = json;
+			job_Cell_0.name = job;
 			job_Cell_0.transform.parent = job_0_Table.transform;
 			job_Cell_0.transform.localScale = Vector3.one;
 			job_Cell_0.transform.localPosition = Vector3.zero;
 
-			job_Cell_0.GetComponent<UILabel> ().text = GameManager.Instance.getString( json);
+			job_Cell_0.GetComponent<UILabel> ().text = GameManager.Instance.getString( job);
 		}
 
 
 
-		foreach (string json in job_1_list) {
+		foreach (string job in job_1_list) {
 			GameObject job_Cell_1 = Instantiate (Resources.Load ("Prefabs/jobText")) as GameObject;
-			job_Cell_1.name = json;
+			job_Cell_1.name = job;
 			job_Cell_1.transform.parent = job_0_Table.transform;
 			job_Cell_1.transform.localScale = Vector3.one;
 			job_Cell_1.transform.localPosition = Vector3.zero;
-			if (saved_job_List.Contains (json) == false) {
+			if (saved_job_List.Contains (job) == false) {
 				job_Cell_1.GetComponent<UILabel> ().text ="???";
 			} else {
-				job_Cell_1.GetComponent<UILabel> ().text =GameManager.Instance.getString( json);
+				job_Cell_1.GetComponent<UILabel> ().text =GameManager.Instance.getString( job);
 			}
 		}
 		job_0_Table.Reposition ();
@@ -333,18 +333,18 @@ public class Title : MonoBehaviour {
 
 		job_0_Table = Tap.Find ("SubPanel2/Table").GetComponent<UITable> ();
 
-		foreach (string json in job_2_list) {
+		foreach (string job in job_2_list) {
 			GameObject job_Cell_2 = Instantiate (Resources.Load ("Prefabs/jobText")) as GameObject;
-			job_Cell_2.name = json;
+			job_Cell_2.name = job;
 			job_Cell_2.transform.parent = job_0_Table.transform;
 			job_Cell_2.transform.localScale = Vector3.one;
 			job_Cell_2.transform.localPosition = Vector3.zero;
 			job_Cell_2.GetComponent<UILabel> ().color = Color.yellow;
 
-			if (saved_job_List.Contains (json) == false) {
+			if (saved_job_List.Contains (job) == false) {
 				job_Cell_2.GetComponent<UILabel> ().text ="???";
 			} else {
-				job_Cell_2.GetComponent<UILabel> ().text =GameManager.Instance.getString( json);
+				job_Cell_2.GetComponent<UILabel> ().text =GameManager.Instance.getString( job);
 			}
 		}
 		job_0_Table.Reposition ();
@@ -367,28 +367,28 @@ public class Title : MonoBehaviour {
 
 		UITable skill_0_Table = Tap.Find ("SubPanel1/Table").GetComponent<UITable> ();
 
-		foreach (string json in skill_0_list) {
-			GameObject job_Cell_0 = Instantiate (Resources.Load ("Prefabs/jobText")) as GameObject;
-			job_Cell_0.name = json;
-			job_Cell_0.transform.parent = skill_0_Table.transform;
-			job_Cell_0.transform.localScale = Vector3.one;
-			job_Cell_0.transform.localPosition = Vector3.zero;
+		foreach (string skill in skill_0_list) {
+			GameObject skill_Cell_0 = Instantiate (Resources.Load ("Prefabs/jobText")) as GameObject;
+			skill_Cell_0.name = skill;
+			skill_Cell_0.transform.parent = skill_0_Table.transform;
+			skill_Cell_0.transform.localScale = Vector3.one;
+			skill_Cell_0.transform.localPosition = Vector3.zero;
 
-			job_Cell_0.GetComponent<UILabel> ().text =GameManager.Instance.getString( json);
+			skill_Cell_0.GetComponent<UILabel> ().text =GameManager.Instance.getString( skill);
 		}
 
 
 
-		foreach (string json in skill_1_list) {
-			GameObject job_Cell_1 = Instantiate (Resources.Load ("Prefabs/jobText")) as GameObject;
-			job_Cell_1.name = json;
-			job_Cell_1.transform.parent = skill_0_Table.transform;
-			job_Cell_1.transform.localScale = Vector3.one;
-			job_Cell_1.transform.localPosition = Vector3.zero;
-			if (saved_skill_List.Contains (json) == false) {
-				job_Cell_1.GetComponent<UILabel> ().text ="???";
+		foreach (string skill in skill_1_list) {
+			GameObject skill_Cell_1 = Instantiate (Resources.Load ("Prefabs/jobText")) as GameObject;
+			skill_Cell_1.name = skill;
+			skill_Cell_1.transform.parent = skill_0_Table.transform;
+			skill_Cell_1.transform.localScale = Vector3.one;
+			skill_Cell_1.transform.localPosition = Vector3.zero;
+			if (saved_skill_List.Contains (skill) == false) {
+				skill_Cell_1.GetComponent<UILabel> ().text ="???";
 			} else {
-				job_Cell_1.GetComponent<UILabel> ().text =GameManager.Instance.getString( json);
+				skill_Cell_1.GetComponent<UILabel> ().text =GameManager.Instance.getString( skill);
 			}
 		}
 		skill_0_Table.Reposition ();
@@ -397,20 +397,20 @@ public class Title : MonoBehaviour {
 
 		skill_0_Table = Tap.Find ("SubPanel2/Table").GetComponent<UITable> ();
 
-		foreach (string json in skill_2_list) {
+		foreach (string skill in skill_2_list) {
 
 
-			GameObject job_Cell_2 = Instantiate (Resources.Load ("Prefabs/jobText")) as GameObject;
-			job_Cell_2.name = json;
-			job_Cell_2.transform.parent = skill_0_Table.transform;
-			job_Cell_2.transform.localScale = Vector3.one;
-			job_Cell_2.transform.localPosition = Vector3.zero;
-			job_Cell_2.GetComponent<UILabel> ().color = Color.yellow;
+			GameObject skill_Cell_2 = Instantiate (Resources.Load ("Prefabs/jobText")) as GameObject;
+			skill_Cell_2.name = skill;
+			skill_Cell_2.transform.parent = skill_0_Table.transform;
+			skill_Cell_2.transform.localScale = Vector3.one;
+			skill_Cell_2.transform.localPosition = Vector3.zero;
+			skill_Cell_2.GetComponent<UILabel> ().color = Color.yellow;
 
-			if (saved_skill_List.Contains (json) == false) {
-				job_Cell_2.GetComponent<UILabel> ().text = "???";
+			if (saved_skill_List.Contains (skill) == false) {
+				skill_Cell_2.GetComponent<UILabel> ().text = "???";
 			} else {
-				job_Cell_2.GetComponent<UILabel> ().text = GameManager.Instance.getString( json);
+				skill_Cell_2.GetComponent<UILabel> ().text = GameManager.Instance.getString( skill);
 			}
 
 
@@ -426,18 +426,18 @@ public class Title : MonoBehaviour {
 		UITable special_devil_Table = Tap.Find ("SubPanel1/Table").GetComponent<UITable> ();
 
 		for (int i = 0; i < special_devil_List.Count; i++) {
-			string json = special_devil_List [i];
+			string devil = special_devil_List [i];
 
-			GameObject job_Cell_0 = Instantiate (Resources.Load ("Prefabs/devilImage")) as GameObject;
-			job_Cell_0.name = json;
-			job_Cell_0.transform.parent = special_devil_Table.transform;
-			job_Cell_0.transform.localScale = Vector3.one;
-			job_Cell_0.transform.localPosition = Vector3.zero;
+			GameObject devil_Cell = Instantiate (Resources.Load ("Prefabs/devilImage")) as GameObject;
+			devil_Cell.name = devil;
+			devil_Cell.transform.parent = special_devil_Table.transform;
+			devil_Cell.transform.localScale = Vector3.one;
+			devil_Cell.transform.localPosition = Vector3.zero;
 
-			if (saved_special_devil_List.Contains (json)) {
-				job_Cell_0.GetComponent<UI2DSprite> ().sprite2D = devilsImage [i];
+			if (saved_special_devil_List.Contains (devil)) {
+				devil_Cell.GetComponent<UI2DSprite> ().sprite2D = devilsImage [i];
 			} else {
-				job_Cell_0.GetComponent<UI2DSprite> ().sprite2D = devilsGrayImage [i];
+				devil_Cell.GetComponent<UI2DSprite> ().sprite2D = devilsGrayImage [i];
 
 			}
 		}
